@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class StopTrain : MonoBehaviour {
+
+    void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
