@@ -1,0 +1,20 @@
+// Stand-in for the types of the native plugin's namespace Valtanix.Native that the game uses
+// (game state, purchase arguments): not the vendor's code, written from the callers in src/.
+namespace Valtanix.Native
+{
+    /// <summary>The game state told to the plugin (it decides from it when ads may show).</summary>
+    public enum PMGameState { Lobby, Gameplay, Popup }
+
+    /// <summary>What the store hands on with a successful purchase.</summary>
+    public interface IPurchaseArgs
+    {
+        string ProductId { get; }
+    }
+
+    /// <summary>The plain purchase arguments the stand-in store hands on.</summary>
+    public sealed class PurchaseArgs : IPurchaseArgs
+    {
+        public PurchaseArgs(string productId) { ProductId = productId; }
+        public string ProductId { get; }
+    }
+}
