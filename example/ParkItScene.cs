@@ -213,6 +213,7 @@ public static class ParkItScene
 	private static void BuildCars(Transform canvas)
 	{
 		CarsCannon cannon = Obj("CarsCannon").AddComponent<CarsCannon>();
+		cannon.buforLength = 50;
 		GameObject car = Obj("Car", cannon.transform);
 		CapsuleCollider capsule = car.AddComponent<CapsuleCollider>();
 		capsule.direction = 2;
@@ -346,11 +347,12 @@ public static class ParkItScene
 				", trains " + p.trains1.Count(t => t.enabledTrain)));
 			Console.WriteLine("platforms: " + platforms);
 		}
-		Console.WriteLine("cars: " + cars.Count(c => c.state == Car.State.lerpToQueuePos && c.enabled) + " queued, " + cars.Count(c => c.used && c.enabled) + " driving, " + cars.Count(c => c.waitForExit) + " parked; bodies " + string.Join(",", cars.Select(c => Array.FindIndex(c.body.GetComponentsInChildren<CarBody>(true), b => b.bodyEnabled)).Distinct().OrderBy(i => i)));
+		Console.WriteLine("cars: " + cars.Count(c => c.enabled && CarsCannon.Instance.IsInQueueOrQueueIsFull(c)) + " queued, " + cars.Count(c => c.used && c.enabled) + " driving, " + cars.Count(c => c.waitForExit) + " parked; queued bodies " + string.Join(",", cars.Where(c => c.enabled && CarsCannon.Instance.IsInQueueOrQueueIsFull(c)).Select(c => c.body.GetComponentInChildren<CarBody>().name).Distinct().OrderBy(n => n)));
 		ShopManager shop = ShopManager.Instance;
 		Console.WriteLine("shop: unlocked " + string.Join(",", Enumerable.Range(0, ShopItems).Where(shop.IsUnlocked)) + "; switched on " + string.Join(",", Enumerable.Range(0, ShopItems).Where(i => CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("sis" + i, i == 0 ? 1 : 0) == 1)) + (BoardManager.Instance.CurrentBoardIs(BoardManager.Board.shop) ? "; page " + shop.pageLabelTxt.text + " " + shop.pageMultiplierTxt.text + ", random " + shop.pageUnlockRandomButtonTxt.text : ""));
 		AudioSource audio = FallingBallSfxManager.Instance.GetComponent<AudioSource>();
 		Console.WriteLine("last sound: " + (audio.lastClipName ?? "-") + " pitch " + audio.lastPitch.ToString("0.000") + "; vibrations " + Handheld.vibrateCount + "; skidmarks " + Skidmarks.Instance.Count);
 		Console.WriteLine("plugin: banner " + (PluginManager.BannerShown ? "shown" : "hidden") + ", no ads " + PluginsBinding.Instance.noAds + ", interstitials " + PluginManager.InterstitialsShown.Count + ", price " + PluginsBinding.Instance.priceTexts[0].text + ", last popup " + (PluginManager.LastPopup ?? "-") + ", notifications " + string.Join(" | ", PluginManager.ScheduledNotifications.Select(n => n.when.ToString("yyyy-MM-dd HH:mm"))));
+		Console.WriteLine("remote: end-game ad every " + ParametersFromConfig.END_GAME_AD_INTERVAL + " games after " + ParametersFromConfig.END_GAME_AD_FREE_GAMES + " free, notification \"" + ParametersFromConfig.NOTIFICATION_MESSAGE + "\"");
 	}
 }

@@ -16,6 +16,7 @@ public static class Player
 	{
 		EngineHost.Reset();
 		PluginManager.Reset();
+		CrossRoad.PM.GamesAdsCounter = 0; // the game's own static, as at a fresh app start
 		Scene = scene;
 		switch (scene)
 		{

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -182,7 +181,7 @@ public static class ShaderScene
 	/// <summary>The utility's own (internal) feature manager.</summary>
 	public static UniversalShaderUtility.ShaderFeatureManager Manager
 	{
-		get { return (UniversalShaderUtility.ShaderFeatureManager)typeof(UniversalShaderUtility).GetProperty("FeatureManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+		get { return UniversalShaderUtility.FeatureManager; }
 	}
 
 	/// <summary>Fade blending, Blinn-Phong, a custom colour, texture, normal map and cube reflection, LOD limit 300.</summary>

@@ -54,6 +54,11 @@ public class ResultScreenController : MonoBehaviour
 	public void ButtonNext()
 	{
 		showDoubleCoinsObject.Hide();
+		CrossRoad.PM.GamesAdsCounter++;
+		if(CrossRoad.PM.GamesAdsCounter > ParametersFromConfig.END_GAME_AD_FREE_GAMES && CrossRoad.PM.GamesAdsCounter % ParametersFromConfig.END_GAME_AD_INTERVAL == 0)
+		{
+			PluginsBinding.Instance.ShowInterstitialAd();
+		}
 		GameManager.Instance.RestartGame();
 		BoardManager.Instance.ShowBoard(BoardManager.Board.mainMenu);
 	}

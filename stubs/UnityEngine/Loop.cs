@@ -174,6 +174,7 @@ namespace UnityEngine
 
 		public static void Step(float deltaTime)
 		{
+			World.FlushDestroyed(); // Destroy called by the host between frames (a click) belongs to the frame before
 			Time.unscaledDeltaTime = deltaTime;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.unscaledTime += deltaTime;
