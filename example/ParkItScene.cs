@@ -154,7 +154,8 @@ public static class ParkItScene
 		Board(boards, BoardManager.Board.waitForPM, canvas, waiting).dontHideOther = true;
 
 		GuiRectAnim result = Panel("ResultScreen", canvas);
-		ResultScreenAnim resultAnim = result.gameObject.AddComponent<ResultScreenAnim>();
+		ResultScreenController resultController = Obj("ResultScreenController").AddComponent<ResultScreenController>();
+		ResultScreenAnim resultAnim = resultController.gameObject.AddComponent<ResultScreenAnim>();
 		resultAnim.coinsTxt = Label("ResultCoins", result.transform, "0");
 		resultAnim.scoreTxt = Label("ResultScore", result.transform, "0");
 		resultAnim.coinsTrans = new[] { resultAnim.coinsTxt.transform };
@@ -170,7 +171,6 @@ public static class ParkItScene
 		doubleCoins.hideImmediatelyAtAwake = doubleCoins.disableObjectOnHide = true;
 		Btn("resultshop", result.transform, () => ShopManager.Instance.Show());
 		Board(boards, BoardManager.Board.resultScreen, canvas, result);
-		ResultScreenController resultController = Obj("ResultScreenController").AddComponent<ResultScreenController>();
 		resultController.resultScreenAnim = resultAnim;
 		resultController.showDoubleCoinsObject = doubleCoins;
 

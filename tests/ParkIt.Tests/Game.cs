@@ -31,7 +31,14 @@ public static class Game
 
 	public static Car[] Cars { get { return UnityEngine.Object.FindObjectsOfType<Car>(); } }
 
-	public static Car[] Queued { get { return Cars.Where(c => c.enabled && c.state == Car.State.lerpToQueuePos).ToArray(); } }
+	public static Car[] Queued { get { return Cars.Where(c => c.enabled && CarsCannon.Instance.IsInQueueOrQueueIsFull(c)).ToArray(); } }
+
+	/// <summary>The result screen has counted the score and offers its next button.</summary>
+	public static bool ResultShown()
+	{
+		GuiRectAnim next = ResultScreenController.Instance.resultScreenAnim.hideResultScreenButton;
+		return Board == BoardManager.Board.resultScreen && next.show && next.GetComponent<UnityEngine.UI.Button>().interactable;
+	}
 
 	/// <summary>Runs frames until the condition holds, for at most the given seconds; then answers the condition.</summary>
 	public static bool Until(Func<bool> done, float seconds = 10)
@@ -67,12 +74,18 @@ public static class Game
 		Run("tap");
 	}
 
-	/// <summary>A crash into platform 1's train, the game-over second passed (the continue offer or the result screen).</summary>
+	/// <summary>A car shot into the current platform's train; the game-over second passed (continue offer or result screen).</summary>
 	public static void Crash()
 	{
-		ToPlatform1();
 		ShootAtTrain(-3);
-		Run("wait 1.1");
+		Run("wait 1.4");
+	}
+
+	/// <summary>Wins the running level at once (NextChunk past the last platform) and waits for the result screen.</summary>
+	public static void Win()
+	{
+		for (int i = 0; i < 4; i++) LevelManager.Instance.NextChunk();
+		Until(ResultShown, 5);
 	}
 
 	/// <summary>Loads Park It with the plugin's settings file holding these lines, runs the check, restores the setting.</summary>

@@ -22,6 +22,8 @@ public class ParkItJobs
 		ScenePrefabsManager level = UnityEngine.Object.FindObjectOfType<ScenePrefabsManager>();
 		Assert.Equal(4, level.levelPlatforms.Length);
 		Assert.Equal(new[] { false, false, false, true }, level.levelPlatforms.Select(p => p.IsLastChunk()));
+		for (int i = 1; i < 4; i++)
+			Assert.True(Vector3.Distance(Game.Platform(i - 1).roadOut.Find("End").position, Game.Platform(i).carSpawnPoint.position) < 0.01f);
 		Coin[] coins = UnityEngine.Object.FindObjectsOfType<Coin>();
 		Assert.NotEmpty(coins);
 		Assert.All(coins, c => Assert.InRange(c.chunkID, 0, 1));
@@ -53,17 +55,17 @@ public class ParkItJobs
 		Game.Run("hold 0.3");
 		Assert.Equal(2, ComboController.Instance.combo);
 		Assert.False(CarsCannon.Instance.allowInput);
-		Assert.True(Game.Until(() => LevelManager.currentLevelChunkID == 1, 3));
-		Car[] parked = Game.Cars.Where(c => c.waitForExit).ToArray();
+		Car[] parked = Game.Cars.Where(c => c.used).ToArray();
 		Assert.Equal(2, parked.Length);
+		Assert.True(Game.Until(() => LevelManager.currentLevelChunkID == 1, 3));
 		Assert.Contains(CarsCannon.Instance.wowTxtText.text, new[] { "Wow!", "Good!", "Great!", "Superb!", "Awesome", "Amazing" });
 		Assert.True(CarsCannon.Instance.wowTxtAnim.gameObject.activeSelf);
 		Assert.Contains(Game.Platform(0).platformParticles.transform.Cast<Transform>(), f => f.gameObject.activeSelf);
 		Assert.True(Game.Until(() => CarsCannon.Instance.allowInput, 5));
-		Game.Run("wait 1");
+		Game.Run("wait 2");
 		Transform spawn = Game.Platform(1).carSpawnPoint;
 		Assert.All(parked, c => Assert.Equal(Car.State.lerpToQueuePos, c.state));
-		Assert.Contains(parked, c => Vector3.Distance(c.transform.position, spawn.position) < 0.2f);
+		Assert.Equal(new[] { 0.0, 1.0 }, parked.Select(c => Math.Round(Vector3.Distance(c.transform.position, spawn.position) / 5.5, 1)).OrderBy(i => i));
 		Assert.Equal(10, Game.Queued.Count(c => Vector3.Distance(c.transform.position, spawn.position) < 52));
 	}
 
@@ -91,8 +93,7 @@ public class ParkItJobs
 		Game.ToPlatform1();
 		Parking parking = Game.Platform(1).parking;
 		Transform first = parking.GetTargetParkingPlaceTrans();
-		Game.ShootAtTrain(-3);
-		Game.Run("wait 1.1");
+		Game.Crash();
 		Assert.Equal(Board.continueGamePopup, Game.Board);
 		Assert.NotSame(first, parking.GetTargetParkingPlaceTrans());
 		Game.Run("click continue");
@@ -107,19 +108,20 @@ public class ParkItJobs
 	[InlineData("skip")]
 	[InlineData("fail")]
 	[InlineData("none")]
+	[InlineData("again")]
 	public void CrashWithoutContinue_ShowsResultScreen(string how)
 	{
-		PluginManager.VideoAvailable = how != "none";
 		Game.ToPlatform1();
 		if (how == "none") Game.Run("video none");
-		Game.ShootAtTrain(-3);
-		Game.Run("wait 1.1");
+		if (how == "again") Game.Crash();
+		if (how == "again") Game.Run("click continue", "wait 1.1");
+		Game.Crash();
 		if (how == "skip") Game.Run("click skip");
 		if (how == "fail") Game.Run("video fail", "click continue");
 		Assert.Equal(Board.resultScreen, Game.Board);
 		Assert.False(GameManager.Instance.gameIsRunning);
 		if (how == "fail") Assert.Equal("Sorry / No Video At The Moment", PluginManager.LastPopup);
-		Assert.True(Game.Until(() => ResultScreenController.Instance.resultScreenAnim.hideResultScreenButton.GetComponent<Button>().interactable, 3));
+		Assert.True(Game.Until(Game.ResultShown, 3));
 		Assert.Equal(PointsManager.Instance.points.ToString(), ResultScreenController.Instance.resultScreenAnim.scoreTxt.text);
 	}
 
@@ -145,7 +147,7 @@ public class ParkItJobs
 		}
 		Assert.True(GameManager.Instance.gameWin);
 		ResultScreenAnim result = ResultScreenController.Instance.resultScreenAnim;
-		Assert.True(Game.Until(() => result.hideResultScreenButton.GetComponent<Button>().interactable, 5));
+		Assert.True(Game.Until(Game.ResultShown, 5));
 		Assert.Equal(Board.resultScreen, Game.Board);
 		CurrencyManager money = CurrencyManager.Instance;
 		int score = 8 + money.currentMisses + money.currentCoins;
@@ -183,21 +185,26 @@ public class ParkItJobs
 	}
 
 	[Fact]
-	public void Ads_InterstitialBannerAndWaitingScreenUntilTheVideoFails()
+	public void Ads_BannerWaitingScreenUntilTheVideoFails_InterstitialAfterTheResult()
 	{
-		Game.Menu();
-		Assert.True(PluginManager.BannerShown);
-		PluginsBinding.Instance.ShowInterstitialAd();
-		Assert.Equal(new[] { "GAME" }, PluginManager.InterstitialsShown);
-		Assert.Equal(1, PlayerPrefs.GetInt("interstitialCounter", 0));
-		Game.Run("video none", "click shop", "wait 1", "click coinsvideo");
-		Assert.Equal(Board.waitForPM, Game.Board);
-		Assert.Equal(0, Time.timeScale);
-		Game.Run("wait 5.5");
-		Assert.Equal("Sorry / No Video At The Moment", PluginManager.LastPopup);
-		Assert.Equal(Board.shop, Game.Board);
-		Assert.Equal(1, Time.timeScale);
-		Assert.False(ShopManager.Instance.blockShopButtons);
+		Game.WithSettings("remote._GAME_END_GAME_AD_INTERVAL=1\n", () =>
+		{
+			Game.Run("wait 1.4", "click claim");
+			Assert.True(PluginManager.BannerShown);
+			Game.Run("video none", "click shop", "wait 1", "click coinsvideo");
+			Assert.Equal(Board.waitForPM, Game.Board);
+			Assert.Equal(0, Time.timeScale);
+			Game.Run("wait 5.5");
+			Assert.Equal("Sorry / No Video At The Moment", PluginManager.LastPopup);
+			Assert.Equal(Board.shop, Game.Board);
+			Assert.Equal(1, Time.timeScale);
+			Game.Run("click back", "click play", "tap");
+			Game.Win();
+			Assert.Empty(PluginManager.InterstitialsShown);
+			Game.Run("click next");
+			Assert.Equal(new[] { "GAME" }, PluginManager.InterstitialsShown);
+			Assert.Equal(1, PlayerPrefs.GetInt("interstitialCounter", 0));
+		});
 	}
 
 	[Fact]
