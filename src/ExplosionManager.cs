@@ -26,14 +26,6 @@ public class ExplosionManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if(explosions == null)
-		{
-			InitPool();
-		}
-	}
-
-	private void InitPool()
-	{
 		explosions = new Transform[transform.childCount];
 		explosionParticles = new ParticleSystem[explosions.Length][];
 		for(int i = 0; i < explosions.Length; i++)
@@ -47,16 +39,6 @@ public class ExplosionManager : MonoBehaviour
 	//type: the kind of explosion; every kind is served by the one pool
 	public void ShowExplosion(Vector3 pos, int type)
 	{
-		if(explosions == null)
-		{
-			InitPool();
-		}
-		if(explosions.Length == 0)
-		{
-			Debug.LogError("[GalmeLor] ExplosionManager has no explosions!");
-			return;
-		}
-
 		if(explosionIndex >= explosions.Length)
 		{
 			explosionIndex = 0;

@@ -24,23 +24,11 @@ public class FallingBallGameOverParticleManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if(particles == null)
-		{
-			particles = GetComponentsInChildren<GameOverParticle>(true);
-		}
+		particles = GetComponentsInChildren<GameOverParticle>(true);
 	}
 
 	public GameOverParticle GetGameOverParticle()
 	{
-		if(particles == null)
-		{
-			particles = GetComponentsInChildren<GameOverParticle>(true);
-		}
-		if(particles.Length == 0)
-		{
-			Debug.LogError("[GalmeLor] FallingBallGameOverParticleManager has no GameOverParticle!");
-			return null;
-		}
 		if(particleIndex >= particles.Length)
 		{
 			particleIndex = 0;

@@ -46,32 +46,16 @@ public class FallingBallSfxManager : MonoBehaviour
 		{
 			return PlayerPrefs.GetInt(vibrationPrefsKey, 1) == 1;
 		}
-		set
-		{
-			PlayerPrefs.SetInt(vibrationPrefsKey, value ? 1 : 0);
-		}
 	}
 
 	private void Awake()
 	{
-		if(audioSource == null)
-		{
-			audioSource = GetComponent<AudioSource>();
-		}
+		audioSource = GetComponent<AudioSource>();
 	}
 
 	public void PlaySound(ClipType clipType, float volume = 1, float pitch = 1)
 	{
-		if(audioSource == null)
-		{
-			audioSource = GetComponent<AudioSource>();
-		}
-		int index = (int)clipType;
-		if(audioSource == null || clips == null || index >= clips.Length || clips[index] == null)
-		{
-			return;
-		}
 		audioSource.pitch = pitch;
-		audioSource.PlayOneShot(clips[index], volume);
+		audioSource.PlayOneShot(clips[(int)clipType], volume);
 	}
 }

@@ -39,28 +39,14 @@ public class Skidmarks : MonoBehaviour
 
 	private void Awake()
 	{
-		if(positions == null)
-		{
-			InitBuffers();
-		}
-	}
-
-	private void InitBuffers()
-	{
-		int length = Mathf.Max(1, maxMarks);
-		positions = new Vector3[length];
-		intensities = new float[length];
-		lastIndices = new int[length];
+		positions = new Vector3[maxMarks];
+		intensities = new float[maxMarks];
+		lastIndices = new int[maxMarks];
 		ClearSkidmarks();
 	}
 
 	public int AddSkidMark(Vector3 pos, float intensity, int lastIndex)
 	{
-		if(positions == null)
-		{
-			InitBuffers();
-		}
-
 		int index = markIndex;
 		positions[index] = pos;
 		intensities[index] = Mathf.Clamp01(intensity);
@@ -80,11 +66,6 @@ public class Skidmarks : MonoBehaviour
 
 	public void ClearSkidmarks()
 	{
-		if(positions == null)
-		{
-			InitBuffers();
-			return;
-		}
 		for(int i = 0; i < positions.Length; i++)
 		{
 			intensities[i] = 0;

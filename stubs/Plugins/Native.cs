@@ -3,18 +3,10 @@
 namespace Valtanix.Native
 {
     /// <summary>The game state told to the plugin (it decides from it when ads may show).</summary>
-    public enum PMGameState { Lobby, Gameplay, Popup }
+    public enum PMGameState { Lobby, Popup }
 
-    /// <summary>What the store hands on with a successful purchase.</summary>
+    /// <summary>What the store hands on with a successful purchase (the game reads nothing from it).</summary>
     public interface IPurchaseArgs
     {
-        string ProductId { get; }
-    }
-
-    /// <summary>The plain purchase arguments the stand-in store hands on.</summary>
-    public sealed class PurchaseArgs : IPurchaseArgs
-    {
-        public PurchaseArgs(string productId) { ProductId = productId; }
-        public string ProductId { get; }
     }
 }

@@ -7,7 +7,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
     public static class ObscuredPrefs
     {
-        /// <summary>Prefix of the PlayerPrefs keys the obscured values are kept under.</summary>
         public const string KeyPrefix = "obs_";
 
         public static int GetInt(string key, int defaultValue = 0) => PlayerPrefs.GetInt(KeyPrefix + key, defaultValue);

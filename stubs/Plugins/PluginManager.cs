@@ -1,6 +1,6 @@
 // Stand-in for the native PluginManager plugin (ads, store, notifications, remote settings, Game
 // Center): not the vendor's code; written from the callers in src/, it records and prints what it
-// is asked ("[PluginManager] <line>", the same line kept in PluginManager.Log).
+// is asked ("[PluginManager] <line>").
 //
 // Settings file: the environment variable PARKIT_PM_SETTINGS names it (read on first use, again
 // after Reset). One "kind.KEY=VALUE" a line; blank lines and lines starting with '#' are skipped:
@@ -9,9 +9,9 @@
 //   price.noAdsIAP=$1.99                    -> Store.GetInappFormattedPrice("noAdsIAP")
 // No variable or no file: every parameter is "" and every price "-".
 //
-// Host side: VideoAvailable, NextVideoOutcome, Store.PayNextPurchase steer the answers; Log,
-// Popups, ScheduledNotifications, InterstitialsShown, AnalyticsEvents, BannerShown... are the
-// records; Reset() clears all of it (and the event subscribers) between tests.
+// Host side: VideoAvailable, NextVideoOutcome steer the answers; Popups, ScheduledNotifications,
+// InterstitialsShown, BannerShown... are the records; Reset() clears all of it (and the event
+// subscribers) between tests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,6 @@ public static class PluginManager
 {
     public enum VideoOutcome { Success, Cancel, Fail }
 
-    /// <summary>Name of the environment variable that names the settings file.</summary>
     public const string SettingsVariable = "PARKIT_PM_SETTINGS";
 
     // ---- events the game subscribes to ----
@@ -42,19 +41,14 @@ public static class PluginManager
     public static VideoOutcome NextVideoOutcome = VideoOutcome.Success;
 
     // ---- records ----
-    public static readonly List<string> Log = new List<string>();
     public static readonly List<string> Popups = new List<string>();                    // "title / message"
     public static readonly List<(string message, DateTime when)> ScheduledNotifications = new List<(string, DateTime)>();
     public static readonly List<string> InterstitialsShown = new List<string>();        // variants
-    public static readonly List<(string name, Dictionary<string, string> parameters)> AnalyticsEvents =
-        new List<(string, Dictionary<string, string>)>();
     public static string LastPopup => Popups.Count > 0 ? Popups[Popups.Count - 1] : null;
     public static bool BannerShown { get; private set; }
-    public static bool PushRegistered { get; private set; }
     public static bool AdsBlocked { get; private set; }
     /// <summary>Set by BlockAdsAfterBuyingInapp; UnlockAllAds does not clear it.</summary>
     public static bool NoAdsForever { get; private set; }
-    public static string LastStoreAppId { get; private set; }
 
     public static bool IsPluginManagerReady { get; private set; }
     public static PMStore Store { get; } = new PMStore();
@@ -68,15 +62,14 @@ public static class PluginManager
         PluginManagerIsReadyEvent = null; VideoWatchedWithSuccessEvent = null; FailWhileWathchingVideoEvent = null;
         VideoWatchingCancelledEvent = null; InterstitialDisplayedEvent = null; InterstitialClickedEvent = null;
         VideoAvailable = true; NextVideoOutcome = VideoOutcome.Success;
-        Log.Clear(); Popups.Clear(); ScheduledNotifications.Clear(); InterstitialsShown.Clear(); AnalyticsEvents.Clear();
-        BannerShown = PushRegistered = AdsBlocked = NoAdsForever = IsPluginManagerReady = false;
-        LastStoreAppId = null; gameState = PMGameState.Lobby; settings = null;
+        Popups.Clear(); ScheduledNotifications.Clear(); InterstitialsShown.Clear();
+        BannerShown = AdsBlocked = NoAdsForever = IsPluginManagerReady = false;
+        gameState = PMGameState.Lobby; settings = null;
         Store.Clear();
     }
 
     internal static void Record(string line)
     {
-        Log.Add(line);
         UnityEngine.Debug.Log("[PluginManager] " + line);
     }
 
@@ -183,7 +176,6 @@ public static class PluginManager
 
     public static void RegisterPush()
     {
-        PushRegistered = true;
         Record("push registered");
     }
 
@@ -205,23 +197,21 @@ public static class PluginManager
 
     public static void DisplayAppInStore(string appId)
     {
-        LastStoreAppId = appId;
         Record("store page: " + appId);
     }
 
     public static void LogAnalyticsEvent(string eventName, Dictionary<string, string> parameters)
     {
         var copy = parameters == null ? new Dictionary<string, string>() : new Dictionary<string, string>(parameters);
-        AnalyticsEvents.Add((eventName, copy));
         Record("analytics: " + eventName + " {" + string.Join(", ", copy.Select(p => p.Key + "=" + p.Value)) + "}");
     }
 
     // ---- the store ----
-    /// <summary>In-app purchases. Answers unpaid: BuyInapp fails unless a test set PayNextPurchase.</summary>
+    /// <summary>In-app purchases. Answers unpaid: BuyInapp fails, RestoreInapps finds nothing.</summary>
     public sealed class PMStore
     {
         public event Action InitPurchasesSucceeded;
-#pragma warning disable CS0414, CS0067 // never raised here: init and restore do not fail
+#pragma warning disable CS0414, CS0067 // never raised here: init and restore do not fail, nothing is paid
         public event Action InitPurchasesFailed;
         public event Action<string, IPurchaseArgs> PurchaseSucceeded;
         public event Action<string> PurchaseFailed;
@@ -229,22 +219,14 @@ public static class PluginManager
         public event Action RestorePurchasesFailed;
 #pragma warning restore CS0414, CS0067
 
-        /// <summary>Set by a test: the next BuyInapp pays (then it is cleared).</summary>
-        public bool PayNextPurchase;
-        public readonly List<string> InitializedIds = new List<string>();
-        /// <summary>Ids paid in this run (RestoreInapps hands them on again).</summary>
-        public readonly List<string> Purchased = new List<string>();
-
         internal void Clear()
         {
             InitPurchasesSucceeded = null; InitPurchasesFailed = null; PurchaseSucceeded = null;
             PurchaseFailed = null; RestorePurchasesSucceeded = null; RestorePurchasesFailed = null;
-            PayNextPurchase = false; InitializedIds.Clear(); Purchased.Clear();
         }
 
         public void InitInapps(string[] ids)
         {
-            foreach (string id in ids) if (!InitializedIds.Contains(id)) InitializedIds.Add(id);
             Record("store init: " + string.Join(", ", ids));
             InitPurchasesSucceeded?.Invoke();
         }
@@ -257,18 +239,13 @@ public static class PluginManager
 
         public void BuyInapp(string id)
         {
-            bool pay = PayNextPurchase;
-            PayNextPurchase = false;
-            Record("store buy: " + id + (pay ? " -> paid" : " -> unpaid"));
-            if (!pay) { PurchaseFailed?.Invoke(id); return; }
-            if (!Purchased.Contains(id)) Purchased.Add(id);
-            PurchaseSucceeded?.Invoke(id, new PurchaseArgs(id));
+            Record("store buy: " + id + " -> unpaid");
+            PurchaseFailed?.Invoke(id);
         }
 
         public void RestoreInapps()
         {
-            Record("store restore: " + (Purchased.Count == 0 ? "nothing" : string.Join(", ", Purchased)));
-            foreach (string id in Purchased.ToArray()) PurchaseSucceeded?.Invoke(id, new PurchaseArgs(id));
+            Record("store restore: nothing");
             RestorePurchasesSucceeded?.Invoke();
         }
     }

@@ -9,7 +9,6 @@ namespace TapjoyUnity.Internal
 {
     public static class ApiBindingAndroid
     {
-        /// <summary>True once Install was called.</summary>
         public static bool Installed { get; private set; }
 
         public static void Install()
@@ -50,20 +49,14 @@ namespace TapjoyUnity.Internal.UnityCompat
         }
     }
 
-    /// <summary>A scene as Tapjoy sees it: the engine's scene (boxed) and its read-only facts.</summary>
+    /// <summary>A scene as Tapjoy sees it (only its name is kept here).</summary>
     public sealed class SceneCompat
     {
         public SceneCompat(object scene, bool isValid, int buildIndex, string name, string path)
         {
-            Scene = scene; IsValid = isValid; BuildIndex = buildIndex; Name = name; Path = path;
+            Name = name;
         }
 
-        public object Scene { get; }
-        public bool IsValid { get; }
-        public int BuildIndex { get; }
         public string Name { get; }
-        public string Path { get; }
-
-        public override string ToString() => Name;
     }
 }

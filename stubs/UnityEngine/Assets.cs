@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Shader> known = new Dictionary<string, Shader>();
 
-        private Shader() { }
         private Shader(string name) { this.name = name; }
 
         /// <summary>The shader of that name (one instance a name; any name is found).</summary>
@@ -48,7 +47,6 @@ namespace UnityEngine
             SetColor("_Color", Color.white); // the default of the usual "_Color" shader property
         }
 
-        /// <summary>A copy of every property, keyword, tag and the render queue of <paramref name="source"/>.</summary>
         public Material(Material source)
         {
             name = source.name;
@@ -77,8 +75,6 @@ namespace UnityEngine
             if (i >= 0) entries[i] = e; else entries.Add(e);
         }
 
-        public bool HasProperty(string name) => entries.Exists(e => e.kind != Tag && e.key == name);
-
         public float GetFloat(string name) { int i = Find(name, Number); return i >= 0 ? entries[i].number : 0f; }
         public void SetFloat(string name, float value) => Put(new Entry { key = name, kind = Number, number = value });
         public int GetInt(string name) => (int)GetFloat(name);
@@ -90,13 +86,8 @@ namespace UnityEngine
 
         public void EnableKeyword(string keyword) { if (!keywords.Contains(keyword)) keywords.Add(keyword); }
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 
-        public string[] shaderKeywords
-        {
-            get => keywords.ToArray();
-            set => keywords = new List<string>(value ?? new string[0]);
-        }
+        public string[] shaderKeywords => keywords.ToArray();
 
         /// <summary>An empty value removes the override, as in Unity.</summary>
         public void SetOverrideTag(string tag, string value)
@@ -115,13 +106,11 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
@@ -132,11 +121,8 @@ namespace UnityEngine
     {
         private readonly string m_Text;
 
-        public TextAsset() : this(string.Empty) { }
         public TextAsset(string text) { m_Text = text ?? string.Empty; }
 
         public string text => m_Text;
-
-        public override string ToString() => m_Text;
     }
 }

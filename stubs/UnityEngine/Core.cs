@@ -35,14 +35,10 @@ namespace UnityEngine
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, null, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
 
 		public static void Destroy(Object obj) { if (Alive(obj)) World.pendingDestroy.Add(obj); }
-		public static void DestroyImmediate(Object obj) { World.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -61,7 +57,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
@@ -72,7 +67,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
 		{
@@ -140,10 +134,8 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
@@ -174,15 +166,10 @@ namespace UnityEngine
 			return Scheduler.Start(this, (IEnumerator)routine, methodName);
 		}
 		public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.methodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.Runs(routine)); }
-		public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
 
-		public void Invoke(string methodName, float time) { Scheduler.invokes.Add(new Scheduler.Invocation { owner = this, method = methodName, due = Time.time + time, frame = Time.frameCount, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.invokes.Add(new Scheduler.Invocation { owner = this, method = methodName, due = Time.time + time, frame = Time.frameCount, repeat = repeatRate }); }
-		public void CancelInvoke() { Scheduler.invokes.RemoveAll(i => i.owner == this); }
+		public void Invoke(string methodName, float time) { Scheduler.invokes.Add(new Scheduler.Invocation { owner = this, method = methodName, due = Time.time + time, frame = Time.frameCount }); }
 		public void CancelInvoke(string methodName) { Scheduler.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Scheduler.invokes.Any(i => i.owner == this && i.method == methodName); }
 	}
 
 	/// <summary>Finds and calls Unity messages (Awake, Update, OnTriggerEnter, ...) by name, at any access level.</summary>
@@ -292,7 +279,7 @@ namespace UnityEngine
 	/// <summary>Instantiate: clones a hierarchy the way Unity's serialization copies it.</summary>
 	internal static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Transform parent)
 		{
 			Component comp = original as Component;
 			GameObject source = comp != null ? comp.gameObject : original as GameObject;
@@ -316,8 +303,6 @@ namespace UnityEngine
 				Transform t = clone.transform;
 				if (parent != null) t.SetParent(parent, false);
 				else { t.position = source.transform.position; t.rotation = source.transform.rotation; }
-				if (position.HasValue) t.position = position.Value;
-				if (rotation.HasValue) t.rotation = rotation.Value;
 			}
 			finally { World.holdAwake--; }
 			World.Reconcile(clone);

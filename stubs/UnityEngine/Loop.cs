@@ -1,6 +1,6 @@
 // Part of the plain Unity stand-in (not Unity's code): the frame loop. Time advanced by the loop (never by the
 // wall clock), Input set by the host, coroutines and Invoke, the scene manager, and EngineHost: the host side that
-// Unity has no API for (open a scene, run one frame, set input, send pause/focus, clear everything).
+// Unity has no API for (open a scene, run one frame, set input, send pause, clear everything).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,26 +23,23 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetMouseButton(int button) { return held[button]; }
 		public static bool GetMouseButtonDown(int button) { return down[button]; }
 		public static bool GetMouseButtonUp(int button) { return up[button]; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
 		internal static void EndFrame()
 		{
 			Array.Clear(down, 0, 3);
 			Array.Clear(up, 0, 3);
 			keysDown.Clear();
-			keysUp.Clear();
 		}
 	}
 
 	public class YieldInstruction { }
-	public class WaitForEndOfFrame : YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
@@ -61,12 +58,11 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal Func<bool> ready;
 		internal bool done;
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 	}
 
 	internal static class Scheduler
 	{
-		internal class Invocation { public MonoBehaviour owner; public string method; public float due; public float repeat; public int frame; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float due; public int frame; }
 		internal static List<Coroutine> running = new List<Coroutine>();
 		internal static List<Invocation> invokes = new List<Invocation>();
 
@@ -123,7 +119,7 @@ namespace UnityEngine
 			foreach (Invocation inv in invokes.ToList())
 			{
 				if (inv.frame >= Time.frameCount || Time.time < inv.due || !invokes.Contains(inv)) continue;
-				if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
+				invokes.Remove(inv);
 				Messages.Send(inv.owner, inv.method);
 			}
 		}
@@ -132,8 +128,6 @@ namespace UnityEngine
 	/// <summary>The host side: what Unity's player does around the scripts, driven by the example and the tests.</summary>
 	public static class EngineHost
 	{
-		public static event Action OnReset;
-
 		public static void Reset()
 		{
 			foreach (GameObject go in World.objects.Where(o => o.transform.parent == null).ToList()) World.DestroyNow(go);
@@ -153,8 +147,9 @@ namespace UnityEngine
 			Input.mousePosition = Vector3.zero;
 			PlayerPrefs.DeleteAll();
 			Random.Reset();
+			AudioListener.Reset();
+			Handheld.vibrateCount = 0;
 			SceneManager.open = default(Scene);
-			OnReset?.Invoke();
 		}
 
 		public static void LoadScene(string name, Action build)
@@ -210,11 +205,10 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool isHeld)
 		{
 			if (isHeld && Input.keys.Add(key)) Input.keysDown.Add(key);
-			if (!isHeld && Input.keys.Remove(key)) Input.keysUp.Add(key);
+			if (!isHeld) Input.keys.Remove(key);
 		}
 
 		public static void SendApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-		public static void SendApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
 		private static void Broadcast(string message, bool value)
 		{
 			foreach (MonoBehaviour mb in World.components.OfType<MonoBehaviour>().Where(m => m.gameObject.activeInHierarchy).ToList())
@@ -225,7 +219,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{

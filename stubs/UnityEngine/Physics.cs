@@ -62,7 +62,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public bool isKinematic;
 		public bool useGravity = true;
 		public float mass = 1f;
@@ -93,18 +92,12 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public abstract class Collider2D : Component
@@ -139,7 +132,6 @@ namespace UnityEngine
 		public float angularVelocity;
 		public bool isKinematic;
 		public float gravityScale = 1f;
-		public float mass = 1f;
 		public RigidbodyInterpolation2D interpolation;
 		public Vector2 position
 		{
@@ -151,18 +143,12 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
@@ -198,8 +184,8 @@ namespace UnityEngine
 			Pairs(colliders2D, now, (a, b) =>
 			{
 				bool trigger = a.isTrigger || b.isTrigger;
-				Deliver(a, a.attachedRigidbody, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? b : (object)new Collision2D { collider = b, otherCollider = a });
-				Deliver(b, b.attachedRigidbody, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? a : (object)new Collision2D { collider = a, otherCollider = b });
+				Deliver(a, a.attachedRigidbody, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? b : (object)new Collision2D { collider = b });
+				Deliver(b, b.attachedRigidbody, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? a : (object)new Collision2D { collider = a });
 			});
 			touching = now;
 		}
@@ -236,7 +222,7 @@ namespace UnityEngine
 				if (IntersectRay(c.bounds, ray, out float distance) && distance <= best)
 				{
 					best = distance;
-					hitInfo = new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance) };
+					hitInfo = new RaycastHit { collider = c };
 				}
 			}
 			return hitInfo.collider != null;
@@ -268,7 +254,6 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		/// <summary>The colliders that a circle touches on its way from origin along direction for distance.</summary>
 		public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity)
 		{
 			var hits = new List<RaycastHit2D>();
@@ -282,7 +267,7 @@ namespace UnityEngine
 					Vector3 p = origin + dir * d;
 					Vector3 closest = box.ClosestPoint(new Vector3(p.x, p.y, box.center.z));
 					if (Vector2.Distance(closest, p) > radius) continue;
-					hits.Add(new RaycastHit2D { collider = c, point = closest, distance = d });
+					hits.Add(new RaycastHit2D { collider = c });
 					break;
 				}
 			}

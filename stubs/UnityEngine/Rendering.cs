@@ -1,13 +1,11 @@
 // Part of the plain Unity stand-in (not Unity's code): stands in for Unity's renderer components (Renderer,
 // MeshRenderer, SpriteRenderer, TrailRenderer), ParticleSystem, TextMesh, RenderSettings and the
-// UnityEngine.Rendering enums. Plain holders that keep what they are set and count what they are asked.
+// UnityEngine.Rendering enums. Plain holders that keep what they are set.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         private Material[] mats = new Material[0];
-
-        public Renderer() { }
 
         public bool enabled { get; set; } = true;
 
@@ -47,7 +45,6 @@ namespace UnityEngine
                 for (int i = 0; i < mats.Length; i++) Own(i);
                 return (Material[])mats.Clone();
             }
-            set => sharedMaterials = value;
         }
 
         // A clone of a renderer refers to the original's instances, which it then copies for itself, as in Unity.
@@ -65,8 +62,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class TrailRenderer : Renderer
@@ -79,19 +74,12 @@ namespace UnityEngine
     {
         private bool playing;
 
-        public ParticleSystem() { }
-
-        /// <summary>How many times Play was called on this system (a record for the host; a parent's Play with
-        /// children starts the children too but counts only for the parent).</summary>
-        public int playCount;
-
         /// <summary>True after Play until Stop, while the object is active.</summary>
         public bool isPlaying => playing && gameObject != null && gameObject.activeInHierarchy;
 
         public void Play(bool withChildren = true)
         {
             playing = true;
-            playCount++;
             if (withChildren) foreach (ParticleSystem p in Children()) p.playing = true;
         }
 
@@ -113,26 +101,15 @@ namespace UnityEngine
 
     public class TextMesh : Component
     {
-        public TextMesh() { }
-
         public string text { get; set; } = string.Empty;
         public Color color { get; set; } = Color.white;
     }
 
     public static class RenderSettings
     {
-        public static bool fog { get; set; }
         public static Color fogColor { get; set; } = Color.gray;
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
-
-        internal static void Reset()
-        {
-            fog = false;
-            fogColor = Color.gray;
-            fogStartDistance = 0f;
-            fogEndDistance = 300f;
-        }
     }
 }
 
@@ -140,12 +117,11 @@ namespace UnityEngine.Rendering
 {
     public enum BlendMode
     {
-        Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5,
-        OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10
+        Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10
     }
 
     public enum RenderQueue
     {
-        Background = 1000, Geometry = 2000, AlphaTest = 2450, GeometryLast = 2500, Transparent = 3000, Overlay = 4000
+        Geometry = 2000, AlphaTest = 2450, Transparent = 3000
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        public Canvas() { }
     }
 }
 
@@ -20,8 +19,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { if (call != null) listeners.Add(call); }
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>Calls every listener in the order they were added (a listener added meanwhile waits for the next call).</summary>
         public void Invoke()
@@ -42,26 +39,16 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public Text() { }
-
         public virtual string text { get; set; } = string.Empty;
     }
 
     public class Image : Graphic
     {
-        public Image() { }
-
         public Sprite sprite { get; set; }
-
-        /// <summary>0..1, clamped as in Unity.</summary>
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        private float fill = 1f;
     }
 
     public class Selectable : MonoBehaviour
     {
-        public Selectable() { }
-
         public bool interactable { get; set; } = true;
     }
 
@@ -69,8 +56,6 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
 
-        public Button() { }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 }
