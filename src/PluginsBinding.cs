@@ -317,6 +317,7 @@ public class PluginsBinding : MonoBehaviour
                 ContinueGameController.Instance.VideoAdFailedOrCancel();
                 break;
             case BonusType.addCoins:
+                ShopManager.Instance.VideoAdFailedOrCancel();
                 break;
             case BonusType.doubleCoins:
                 ResultScreenController.Instance.VideoAdFailedOrCancel();

@@ -237,8 +237,7 @@ public class ParkItRules
 		Assert.Equal(Board.shop, Game.Board);
 		Assert.Equal(100, CurrencyManager.Instance.coinsValue);
 		Assert.Equal((1f, 1f), (Time.timeScale, AudioListener.volume));
-		// a cancelled video leaves the shop's buttons blocked (first commit's PluginsBinding; reported)
-		if (outcome == "fail") Assert.False(ShopManager.Instance.blockShopButtons);
+		Assert.False(ShopManager.Instance.blockShopButtons);
 	}
 
 	[Fact]
