@@ -146,7 +146,9 @@ public static class ParkItScene
 		GuiRectAnim popup = Panel("ContinuePopup", canvas);
 		Btn("continue", popup.transform, () => ContinueGameController.Instance.ButtonContinue());
 		Btn("skip", popup.transform, () => ContinueGameController.Instance.ButtonSkip());
-		Board(boards, BoardManager.Board.continueGamePopup, canvas, popup);
+		RectTransform dimmer = Ui("Dimmer", canvas, 1080, 1920);
+		dimmer.gameObject.AddComponent<Image>().color = new Color(0, 0, 0, 0.6f);
+		Board(boards, BoardManager.Board.continueGamePopup, canvas, popup).guiImageAnims = new[] { dimmer.gameObject.AddComponent<GuiImageAnim>() };
 		Obj("ContinueGameController").AddComponent<ContinueGameController>();
 
 		GuiRectAnim waiting = Panel("WaitForPM", canvas);
