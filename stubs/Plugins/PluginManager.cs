@@ -202,8 +202,7 @@ public static class PluginManager
 
     public static void LogAnalyticsEvent(string eventName, Dictionary<string, string> parameters)
     {
-        var copy = parameters == null ? new Dictionary<string, string>() : new Dictionary<string, string>(parameters);
-        Record("analytics: " + eventName + " {" + string.Join(", ", copy.Select(p => p.Key + "=" + p.Value)) + "}");
+        Record("analytics: " + eventName + " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}");
     }
 
     // ---- the store ----

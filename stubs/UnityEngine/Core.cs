@@ -283,13 +283,6 @@ namespace UnityEngine
 		{
 			Component comp = original as Component;
 			GameObject source = comp != null ? comp.gameObject : original as GameObject;
-			if (source == null)
-			{
-				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-				CopyFields(original, copy, original.GetType(), new Dictionary<Object, Object>(), true);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			var map = new Dictionary<Object, Object>();
 			World.holdAwake++;
 			GameObject clone;
