@@ -132,7 +132,7 @@ public static class ParkItScene
 
 		GuiRectAnim menu = Panel("MainMenu", canvas);
 		GuiRectAnim menuButtons = Panel("MainMenuButtons", menu.transform);
-		Btn("play", menu.transform, () => { GameManager.Instance.RunGame(); BoardManager.Instance.ShowBoard(BoardManager.Board.startMenu); });
+		Btn("play", menuButtons.transform, () => GameManager.Instance.RunGame());
 		Label("TapToPlay", menu.transform, "TAP TO PLAY").gameObject.AddComponent<TapToPlayAnim>();
 		Btn("shop", menuButtons.transform, () => ShopManager.Instance.Show());
 		Btn("noads", menuButtons.transform, () => PluginsBinding.Instance.BuyProduct(PluginsBinding.ProductName.noAds));

@@ -26,6 +26,7 @@ public static class Player
 			case "shader": ShaderScene.Build(); break;
 			default: throw new ArgumentException("unknown scene " + scene);
 		}
+		EngineHost.Run(0.1f, Frame); // a player touches the screen only after its first frames: the Starts and the level load (a frame apart) have run
 	}
 
 	/// <summary>Runs one command line; false on quit.</summary>
@@ -116,13 +117,23 @@ public static class Player
 		Release();
 	}
 
-	/// <summary>A player's tap on the named button: only when it is on screen and interactable.</summary>
+	/// <summary>A player's tap on the named button: only when it is on screen (active, no GuiRectAnim on it or above it slid off) and interactable.</summary>
 	private static void Click(string name)
 	{
 		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-			.FirstOrDefault(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase) && b.isActiveAndEnabled && b.interactable);
+			.FirstOrDefault(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase) && b.isActiveAndEnabled && b.interactable && OnScreen(b.transform));
 		if (button == null) Console.WriteLine("button " + name + " is not on screen");
 		else button.onClick.Invoke();
 		EngineHost.Step(Frame);
+	}
+
+	private static bool OnScreen(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			GuiRectAnim anim = t.GetComponent<GuiRectAnim>();
+			if (anim != null && !anim.show) return false;
+		}
+		return true;
 	}
 }

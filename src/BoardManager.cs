@@ -41,6 +41,19 @@ public class BoardManager : MonoBehaviour
 		}
 	}
 
+	void Start()
+	{
+		GameManager.Instance.OnGameRun += HandleGameRun;
+	}
+
+	private void HandleGameRun()
+	{
+		if(currentBoard == Board.mainMenu)
+		{
+			ShowBoard(Board.startMenu);
+		}
+	}
+
 	public bool CurrentBoardIs(Board board)
 	{
 		return currentBoard == board;
@@ -48,11 +61,17 @@ public class BoardManager : MonoBehaviour
 
 	public void ShowBoard(Board board)
 	{
-		BoardAnim current = boards[(int)currentBoard];
 		BoardAnim next = boards[(int)board];
-		if(current != null && (next == null || !next.dontHideOther))
+		if(next == null || !next.dontHideOther)
 		{
-			current.Hide();
+			// the board under the waiting screen goes too
+			for(int i = 0; i < boards.Length; i++)
+			{
+				if(boards[i] != null && boards[i] != next && boards[i].isShown)
+				{
+					boards[i].Hide();
+				}
+			}
 		}
 		if(next != null)
 		{

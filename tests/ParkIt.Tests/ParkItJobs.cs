@@ -36,6 +36,7 @@ public class ParkItJobs
 	public void Tap_ShootsQueuedCarIntoItsParkingPlace()
 	{
 		Game.Play();
+		Assert.Equal(Board.startMenu, Game.Board);
 		Parking parking = Game.Platform(0).parking;
 		Transform place = parking.GetTargetParkingPlaceTrans();
 		Game.Run("tap");
@@ -121,6 +122,7 @@ public class ParkItJobs
 		Assert.Equal(Board.resultScreen, Game.Board);
 		Assert.False(GameManager.Instance.gameIsRunning);
 		if (how == "fail") Assert.Equal("Sorry / No Video At The Moment", PluginManager.LastPopup);
+		Assert.False(BoardManager.Instance.boards[(int)Board.continueGamePopup].isShown);
 		Assert.True(Game.Until(Game.ResultShown, 3));
 		Assert.Equal(PointsManager.Instance.points.ToString(), ResultScreenController.Instance.resultScreenAnim.scoreTxt.text);
 	}
