@@ -128,8 +128,11 @@ public class Car : MonoBehaviour {
 				if(m.sharedMaterials[j].name.Contains(stoplightMaterialName)){
 					if(myStopLightMaterial == null)
 						myStopLightMaterial = m.materials[j];
-					else
-						m.materials[j] = myStopLightMaterial;
+					else{
+						Material[] mats = m.sharedMaterials;
+						mats[j] = myStopLightMaterial;
+						m.sharedMaterials = mats;
+					}
 				}
 			}
 		}

@@ -33,7 +33,7 @@ public class CarOrganizer : MonoBehaviour {
 	private void OnTriggerEnter(Collider c) {
 		Car car = c.GetComponent<Car>();
 		if(car != null && car.AbleToGetCoin()) {
-			car.LerpToTransform(trans, myChunk + 1);
+			car.LerpToTransform(Trans, myChunk + 1);
 		}
 	}
 }

@@ -240,6 +240,8 @@ public class CarsCannon : MonoBehaviour
 		}
 		set {
 			_allowInput = value;
+			if(!value)
+				CancelInvoke("ShootCar");
 		}
 	}
 
@@ -284,6 +286,7 @@ public class CarsCannon : MonoBehaviour
 
 	public void ShootCar()
 	{
+		CancelInvoke("ShootCar");
 		nextShowTime = Time.time + shotInterval;
 		Transform target = null;
 		try

@@ -39,6 +39,7 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 	private Vector3 oppositeHidePosLocal;
 
 	private bool fixFirstShow = true;
+	private Action onAnimComplete;
 
 	public AnimDirection oppositeDirection{
 		get{
@@ -155,7 +156,7 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 	public void HideImmediately(){
 		if (myButton && !dontChangeButton) myButton.interactable=false;
 		Hide();
-		transform.Translate (hidePos);
+		transform.localPosition = hidePosLocal;
 		if (disableObjectOnHide) {
 			gameObject.SetActive (false);
 		}
@@ -230,9 +231,7 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 			}
 		}
 
-		if (onComplete != null) {
-			onComplete ();
-		}
+		onAnimComplete = onComplete;
 
 
 	}
@@ -288,9 +287,7 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 		show=false;
 		enabled=true;
 
-		if (onComplete != null) {
-			onComplete ();
-		}
+		onAnimComplete = onComplete;
 
 
 	}
@@ -336,6 +333,11 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 			}
 		}
 
+		if (!enabled && onAnimComplete != null) {
+			Action complete = onAnimComplete;
+			onAnimComplete = null;
+			complete ();
+		}
 	}
 
 }

@@ -90,6 +90,8 @@ public class GuiSwitch : MonoBehaviour {
 			handleRectTrans.sizeDelta = rect.size;
 			handleImage.color = switchOffHandleColor;
 			bgImage.color = switchOffBgColor;
+			switchFactor = 0;
+			trans.localScale = transScale0;
 
 		} else {
 			enabled = true;

@@ -93,7 +93,7 @@ public class ResultScreenAnim : MonoBehaviour
 
 			if (addingPoints == true)
 			{
-				if (cars <= disableAnimTrigger)
+				if (misses <= disableAnimTrigger)
 					addingPoints = false;
 			}
 
@@ -103,6 +103,7 @@ public class ResultScreenAnim : MonoBehaviour
 			if (skipAnimation == false)
 				yield return new WaitForSecondsRealtime(0.05f);
 		}
+		addingPoints = false;
 
 		while (coins > 0)
 		{

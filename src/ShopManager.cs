@@ -205,6 +205,7 @@ public class ShopManager : MonoBehaviour
         }
         if(allDisabled) {
             shopSwitches[lastEnabledCarID].Enable();
+            ObscuredPrefs.SetInt("sis" + lastEnabledCarID, 1);
         }
     }
 
@@ -470,8 +471,8 @@ public class ShopManager : MonoBehaviour
 
     public int GetUnlockedRandomCarID(bool onlyEnabled = true)
     {
-        if(!initialized) {
-            Init();
+        if(unlockedCarIDsMask == null) {
+            UpdateUnlockedItems();
         }
         int result = 0;
         int safeBreak = 0;
@@ -483,7 +484,7 @@ public class ShopManager : MonoBehaviour
             }
             result = Random.Range(0, shopItemsCount);
         }
-        while(!unlockedCarIDsMask[result] || (onlyEnabled && !shopSwitches[result].switchEnabled));
+        while(!unlockedCarIDsMask[result] || (onlyEnabled && shopSwitches[result] != null && !shopSwitches[result].switchEnabled));
 
         return result;
     }

@@ -83,12 +83,12 @@ public class Szlaban : MonoBehaviour {
         Train train = c.GetComponentInParent<Train>();
         if(train != null) {
             EnableRed();
-            timeOfEnableGreen = Time.unscaledTime + backToGreenDelay;
 
             backToGreenDelay = -0.005f * Mathf.Abs(train.speed) + 0.75f;
             if(backToGreenDelay < 0.1f) {
                 backToGreenDelay = 0.1f;
             }
+            timeOfEnableGreen = Time.unscaledTime + backToGreenDelay;
         }
     }
 

@@ -408,6 +408,11 @@ public static class UniversalShaderUtility
 
         public void OptimizeToLod(int maximumLod)
         {
+            foreach (var feature in shaderFeatures.Values)
+            {
+                feature.isUsed = feature.isEnabled;
+            }
+
             var sortedFeatures = shaderFeatures
                                  .Where(f => f.Value.isEnabled)
                                  .Select(f => f.Value)
@@ -475,7 +480,7 @@ public static class UniversalShaderUtility
     [UsedImplicitly]
     public static List<Material> FindAllValidMaterials()
     {
-        return Object.FindObjectsOfType<Renderer>().Where(m => m.sharedMaterial.shader.name == ShaderName).Select(m => m.sharedMaterial).ToList();
+        return Object.FindObjectsOfType<Renderer>().Where(m => m.sharedMaterial != null && m.sharedMaterial.shader.name == ShaderName).Select(m => m.sharedMaterial).ToList();
     }
 
     [UsedImplicitly]

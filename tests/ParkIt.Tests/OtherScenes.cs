@@ -44,6 +44,8 @@ public class OtherScenes
 		Assert.False(m.IsFeatureUsed(Feature.CubemapReflection));
 		Assert.Equal(new[] { "LIGHTING_BLINNPHONG", "USE_BUMPMAP", "USE_COLOR", "USE_TEXTURE", "_ALPHABLEND_ON" }, ShaderScene.material.shaderKeywords.OrderBy(k => k, System.StringComparer.Ordinal));
 		Assert.Equal(3000, ShaderScene.material.renderQueue);
+		new GameObject("NoMaterial").AddComponent<MeshRenderer>();
+		Assert.Equal(new[] { ShaderScene.material }, UniversalShaderUtility.FindAllValidMaterials());
 	}
 
 	[Theory]

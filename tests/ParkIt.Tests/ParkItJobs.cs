@@ -47,6 +47,9 @@ public class ParkItJobs
 		Assert.True(Vector3.Distance(place.position, car.transform.position) < 0.01f);
 		Assert.True(Skidmarks.Instance.Count > 0);
 		Assert.Same(parking.currentParkingPlacesTrans[1], parking.GetTargetParkingPlaceTrans());
+		parking.InitParking(0.25f);
+		Game.Run("tap", "hold 0.2");
+		Assert.Equal(3, Game.Cars.Count(c => c.used));
 	}
 
 	[Fact]
@@ -172,6 +175,10 @@ public class ParkItJobs
 		Game.Run("click item0", "wait 0.3", "click back", "wait 0.5");
 		Assert.Equal(Board.mainMenu, Game.Board);
 		Assert.All(Game.Queued, c => Assert.Equal("CarBody" + car, c.body.GetComponentInChildren<CarBody>().name));
+		Game.Run("click play", "tap");
+		Car braking = Game.Cars.Single(c => c.used);
+		Assert.True(Game.Until(() => braking.state == Car.State.lerpPositionAndRotationToParkingPlace, 3));
+		Assert.Equal(braking.stopLightOn, braking.body.GetComponentInChildren<CarBody>().bodyTrans.GetComponent<MeshRenderer>().sharedMaterials[1].color);
 	}
 
 	[Fact]

@@ -102,6 +102,7 @@ public class ParkItRules
 	public void Shop_UnlockIsKeptWhenTheGameOpensAgain()
 	{
 		Game.Menu();
+		Game.Run("click shop", "wait 1", "click item0", "wait 0.3", "click back");
 		ShopManager.Instance.Unlock(5);
 		ParkItScene.Build();
 		Game.Run("wait 1.4");
@@ -109,6 +110,7 @@ public class ParkItRules
 		Assert.False(ShopManager.Instance.IsUnlocked(4));
 		Assert.Equal("2/10", ShopManager.Instance.shopButtonTexts[0].text);
 		Assert.True(ShopManager.Instance.sliderItemsInOrderID[5].GetComponentInChildren<GuiSwitch>().switchEnabled);
+		Assert.True(ShopManager.Instance.sliderItemsInOrderID[0].GetComponentInChildren<GuiSwitch>().switchEnabled);
 		Assert.Equal(100, CurrencyManager.Instance.coinsValue);
 		Assert.False(DailyBonusManager.Instance.popup.gameObject.activeSelf);
 	}
@@ -190,12 +192,18 @@ public class ParkItRules
 	}
 
 	[Fact]
-	public void ResultScreen_FirstShownWithNothingToCount_StillOffersNext()
+	public void ResultScreen_FirstShownWithNothingToCount_StillOffersNext_BestScoreStaysHidden_CountersSettle()
 	{
 		Game.Play();
 		Game.Run("video none");
+		ResultScreenAnim result = ResultScreenController.Instance.resultScreenAnim;
+		Vector3 hidden = result.bestScoreAnim.transform.localPosition;
 		GameManager.Instance.GameOver();
+		Assert.True(Game.Until(() => Game.Board == Board.resultScreen, 4));
+		Assert.Equal(hidden, result.bestScoreAnim.transform.localPosition);
 		Assert.True(Game.Until(Game.ResultShown, 4));
+		Game.Run("wait 2");
+		Assert.Equal(Vector3.one, result.scoreTrans[0].localScale);
 	}
 
 	[Fact]
