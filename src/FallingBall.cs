@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class FallingBall : MonoBehaviour
@@ -25,41 +24,41 @@ public class FallingBall : MonoBehaviour
 
 	private void Awake()
 	{
-		this.trans = base.transform;
-		this.rigid = base.GetComponent<Rigidbody2D>();
-		this.collider = base.GetComponent<Collider2D>();
-		this.trail = base.GetComponentInChildren<TrailRenderer>();
-		LevelManager.Instance.OnLevelLoadStarts += new Action(this.HandleLevelLoadStarts);
-		LevelManager.Instance.OnLevelLoadIsDone += new Action(this.HandleLevelLoadIsDone);
-		GameManager.Instance.OnGameRun += new Action(this.HandleGameRun);
-		GameManager.Instance.OnGameRestart += new Action(this.HandleGameRestart);
-		GameManager.Instance.OnGameWin += new Action(this.HandleGameWin);
+		trans = transform;
+		rigid = GetComponent<Rigidbody2D>();
+		collider = GetComponent<Collider2D>();
+		trail = GetComponentInChildren<TrailRenderer>();
+		LevelManager.Instance.OnLevelLoadStarts += HandleLevelLoadStarts;
+		LevelManager.Instance.OnLevelLoadIsDone += HandleLevelLoadIsDone;
+		GameManager.Instance.OnGameRun += HandleGameRun;
+		GameManager.Instance.OnGameRestart += HandleGameRestart;
+		GameManager.Instance.OnGameWin += HandleGameWin;
 		GameManager.Instance.AddBall(this);
 	}
 
 	private void HandleGameRun()
 	{
-		this.rigid.isKinematic = false;
-		this.rigid.interpolation = RigidbodyInterpolation2D.Interpolate;
-		this.trans.Translate(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0f);
-		this.trail.enabled = true;
-		this.trail.Clear();
+		rigid.isKinematic = false;
+		rigid.interpolation = RigidbodyInterpolation2D.Interpolate;
+		trans.Translate(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f);
+		trail.enabled = true;
+		trail.Clear();
 	}
 
 	private void HandleGameRestart()
 	{
-		this.ResetRigidbody();
+		ResetRigidbody();
 	}
 
 	private void Start()
 	{
-		if (Vector3.Distance(this.trans.localScale, Vector3.one * 1.5f) < 0.01f)
+		if (Vector3.Distance(trans.localScale, Vector3.one * 1.5f) < 0.01f)
 		{
-			this.Bigger(true);
+			Bigger(true);
 		}
 		else
 		{
-			this.Bigger(false);
+			Bigger(false);
 		}
 	}
 
@@ -67,38 +66,38 @@ public class FallingBall : MonoBehaviour
 	{
 		if (LevelManager.Instance != null)
 		{
-			LevelManager.Instance.OnLevelLoadIsDone -= new Action(this.HandleLevelLoadIsDone);
-			LevelManager.Instance.OnLevelLoadStarts -= new Action(this.HandleLevelLoadStarts);
+			LevelManager.Instance.OnLevelLoadIsDone -= HandleLevelLoadIsDone;
+			LevelManager.Instance.OnLevelLoadStarts -= HandleLevelLoadStarts;
 		}
 		if (GameManager.Instance != null)
 		{
-			GameManager.Instance.OnGameRun -= new Action(this.HandleGameRun);
-			GameManager.Instance.OnGameRestart -= new Action(this.HandleGameRestart);
-			GameManager.Instance.OnGameWin -= new Action(this.HandleGameWin);
+			GameManager.Instance.OnGameRun -= HandleGameRun;
+			GameManager.Instance.OnGameRestart -= HandleGameRestart;
+			GameManager.Instance.OnGameWin -= HandleGameWin;
 			GameManager.Instance.RemoveBall(this);
 		}
 	}
 
 	private void ResetRigidbody(Vector3 pos)
 	{
-		this.trail.Clear();
-		this.trail.enabled = false;
-		this.rigid.velocity = Vector2.zero;
-		this.rigid.angularVelocity = 0f;
-		this.trans.position = pos;
-		this.rigid.position = pos;
-		this.rigid.isKinematic = true;
-		base.gameObject.SetActive(true);
+		trail.Clear();
+		trail.enabled = false;
+		rigid.velocity = Vector2.zero;
+		rigid.angularVelocity = 0f;
+		trans.position = pos;
+		rigid.position = pos;
+		rigid.isKinematic = true;
+		gameObject.SetActive(true);
 	}
 
 	public bool IsInGame()
 	{
-		return !this.rigid.isKinematic && base.gameObject.activeSelf;
+		return !rigid.isKinematic && gameObject.activeSelf;
 	}
 
 	private void ResetRigidbody()
 	{
-		this.ResetRigidbody(this.startPos);
+		ResetRigidbody(startPos);
 	}
 
 	private void HandleLevelLoadStarts()
@@ -107,41 +106,41 @@ public class FallingBall : MonoBehaviour
 
 	private void HandleGameWin()
 	{
-		this.trail.Clear();
-		this.trail.enabled = false;
+		trail.Clear();
+		trail.enabled = false;
 	}
 
 	private void HandleLevelLoadIsDone()
 	{
-		this.ResetRigidbody();
-		this.collider.enabled = true;
+		ResetRigidbody();
+		collider.enabled = true;
 	}
 
 	private void OnCollisionEnter2D(Collision2D c)
 	{
-		GameObject gameObject = c.gameObject;
-		if (gameObject.name.Contains("Obstacle"))
+		GameObject obstacle = c.gameObject;
+		if (obstacle.name.Contains("Obstacle"))
 		{
-			if (this.bigger)
+			if (bigger)
 			{
-				gameObject.SetActive(false);
-				this.Bigger(false);
+				obstacle.SetActive(false);
+				Bigger(false);
 			}
 			else
 			{
 				GameOverParticle gameOverParticle = FallingBallGameOverParticleManager.Instance.GetGameOverParticle();
 				gameOverParticle.Reset();
-				gameOverParticle.trans.position = this.trans.position;
+				gameOverParticle.trans.position = trans.position;
 				gameOverParticle.gameObject.SetActive(true);
 				if (GameManager.Instance.balls.Count == 1)
 				{
-					GameManager.Instance.GameOver(this.trans.position, this);
-					base.gameObject.SetActive(false);
-					UnityEngine.Object.Destroy(gameObject);
+					GameManager.Instance.GameOver(trans.position, this);
+					gameObject.SetActive(false);
+					Destroy(obstacle);
 				}
 				else
 				{
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 			}
 		}
@@ -149,13 +148,13 @@ public class FallingBall : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D c)
 	{
-		GameObject gameObject = c.gameObject;
-		Coin component = gameObject.GetComponent<Coin>();
-		if (component != null)
+		GameObject other = c.gameObject;
+		Coin coin = other.GetComponent<Coin>();
+		if (coin != null)
 		{
-			component.PickUp(0);
+			coin.PickUp(0);
 		}
-		else if (gameObject.name.Contains("LevelWin"))
+		else if (other.name.Contains("LevelWin"))
 		{
 			if (LevelManager.IsBonus())
 			{
@@ -168,8 +167,8 @@ public class FallingBall : MonoBehaviour
 			{
 				GameManager.Instance.GameWin();
 			}
-			this.collider.enabled = false;
-			this.ResetRigidbody();
+			collider.enabled = false;
+			ResetRigidbody();
 		}
 	}
 
@@ -177,28 +176,26 @@ public class FallingBall : MonoBehaviour
 	{
 		if (Input.GetMouseButton(0) || Input.GetKey(KeyCode.Space))
 		{
-			RaycastHit2D[] array = Physics2D.CircleCastAll(this.trans.position, this.circleCastDistance, this.trans.position, 0f);
-			for (int i = 0; i < array.Length; i++)
+			RaycastHit2D[] hits = Physics2D.CircleCastAll(trans.position, circleCastDistance, trans.position, 0f);
+			for (int i = 0; i < hits.Length; i++)
 			{
-				RaycastHit2D raycastHit2D = array[i];
-				FallingBallBubble component = raycastHit2D.collider.GetComponent<FallingBallBubble>();
-				if (component != null)
+				FallingBallBubble bubble = hits[i].collider.GetComponent<FallingBallBubble>();
+				if (bubble != null)
 				{
-					component.Disable();
+					bubble.Disable();
 					PointsManager.Instance.AddPoint();
 				}
 			}
 		}
 		else
 		{
-			RaycastHit2D[] array2 = Physics2D.CircleCastAll(this.trans.position, this.circleCastDistance, this.trans.position, 0f);
-			for (int j = 0; j < array2.Length; j++)
+			RaycastHit2D[] hits = Physics2D.CircleCastAll(trans.position, circleCastDistance, trans.position, 0f);
+			for (int i = 0; i < hits.Length; i++)
 			{
-				RaycastHit2D raycastHit2D2 = array2[j];
-				FallingBallBubble component2 = raycastHit2D2.collider.GetComponent<FallingBallBubble>();
-				if (component2 != null)
+				FallingBallBubble bubble = hits[i].collider.GetComponent<FallingBallBubble>();
+				if (bubble != null)
 				{
-					component2.Mark();
+					bubble.Mark();
 				}
 			}
 		}
@@ -206,21 +203,21 @@ public class FallingBall : MonoBehaviour
 
 	public void Bigger(bool enable = true)
 	{
-		this.bigger = enable;
+		bigger = enable;
 		if (enable)
 		{
-			this.trans.localScale = Vector3.one * 1.5f;
-			this.circleCastDistance = this.startCircleCastDistance * 1.5f;
+			trans.localScale = Vector3.one * 1.5f;
+			circleCastDistance = startCircleCastDistance * 1.5f;
 		}
 		else
 		{
-			this.trans.localScale = Vector3.one;
-			this.circleCastDistance = this.startCircleCastDistance;
+			trans.localScale = Vector3.one;
+			circleCastDistance = startCircleCastDistance;
 		}
 	}
 
 	public void ContinueGame(Vector3 gameOverPos)
 	{
-		this.ResetRigidbody(gameOverPos);
+		ResetRigidbody(gameOverPos);
 	}
 }

@@ -18,76 +18,76 @@ public class FallingBallBubble : MonoBehaviour
 
 	private void Awake()
 	{
-		if (this.mainMeshToDisableObject == null)
+		if (mainMeshToDisableObject == null)
 		{
-			this.mainMeshToDisableObject = base.transform.GetChild(2).gameObject;
+			mainMeshToDisableObject = transform.GetChild(2).gameObject;
 		}
-		if (this.mainMeshObject == null)
+		if (mainMeshObject == null)
 		{
-			this.mainMeshObject = base.transform.GetChild(1).gameObject;
+			mainMeshObject = transform.GetChild(1).gameObject;
 		}
-		this.mainMeshToDisableTrans = this.mainMeshToDisableObject.transform;
-		this.collider = base.GetComponent<Collider2D>();
-		this.Unmark(false);
+		mainMeshToDisableTrans = mainMeshToDisableObject.transform;
+		collider = GetComponent<Collider2D>();
+		Unmark(false);
 	}
 
 	public bool IsMarked
 	{
 		get
 		{
-			return this.mainMeshToDisableObject.activeSelf;
+			return mainMeshToDisableObject.activeSelf;
 		}
 	}
 
 	public void Mark()
 	{
-		this.mainMeshToDisableObject.SetActive(true);
-		this.mainMeshObject.SetActive(false);
-		this.unmarkTime = Time.time + 0.166f;
-		base.enabled = true;
+		mainMeshToDisableObject.SetActive(true);
+		mainMeshObject.SetActive(false);
+		unmarkTime = Time.time + 0.166f;
+		enabled = true;
 	}
 
 	public void Unmark(bool hard = false)
 	{
-		if (this.disabled)
+		if (disabled)
 		{
 			return;
 		}
-		this.mainMeshToDisableObject.SetActive(false);
-		this.mainMeshObject.SetActive(true);
-		base.enabled = false;
+		mainMeshToDisableObject.SetActive(false);
+		mainMeshObject.SetActive(true);
+		enabled = false;
 	}
 
 	private void Update()
 	{
-		if (Time.time > this.unmarkTime)
+		if (Time.time > unmarkTime)
 		{
-			this.Unmark(false);
+			Unmark(false);
 		}
 	}
 
 	public void Disable()
 	{
-		if (this.disabled)
+		if (disabled)
 		{
 			return;
 		}
-		if (!this.IsMarked)
+		if (!IsMarked)
 		{
-			this.Mark();
+			Mark();
 		}
-		this.disabled = true;
-		base.StartCoroutine("DisableCor");
+		disabled = true;
+		StartCoroutine("DisableCor");
 	}
 
 	private IEnumerator DisableCor()
 	{
-		this.collider.enabled = false;
+		collider.enabled = false;
 		float factor = 0f;
 		float speed = 4f;
 		do
 		{
-			this.mainMeshToDisableTrans.Translate(0f, 0f, 80f * Time.deltaTime, Space.World);
+			mainMeshToDisableTrans.Translate(0f, 0f, 80f * Time.deltaTime, Space.World);
 			yield return null;
 			factor += speed * Time.deltaTime;
 			if (speed > 0.66f)
@@ -96,7 +96,6 @@ public class FallingBallBubble : MonoBehaviour
 			}
 		}
 		while (factor < 1f);
-		base.gameObject.SetActive(false);
-		yield break;
+		gameObject.SetActive(false);
 	}
 }
