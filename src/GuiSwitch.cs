@@ -64,7 +64,7 @@ public class GuiSwitch : MonoBehaviour {
 
 		rect.position = Vector2.Lerp (disablePos, enablePos, switchFactor);
 		rect.size = Vector2.Lerp (size0, size1, animScaleFactor.Evaluate(switchFactor));
-		((RectTransform)handleRectTrans).localPosition = rect.position;
+		handleRectTrans.localPosition = rect.position;
 		handleRectTrans.sizeDelta = rect.size;
 		handleImage.color = Color.Lerp (switchOffHandleColor, switchOnHandleColor, switchFactor);
 		bgImage.color = Color.Lerp (switchOffBgColor, switchOnBgColor, switchFactor);
@@ -86,7 +86,7 @@ public class GuiSwitch : MonoBehaviour {
 		if (hard) {
 			rect.position = disablePos;
 			rect.size = size0;
-			((RectTransform)handleRectTrans).localPosition = rect.position;
+			handleRectTrans.localPosition = rect.position;
 			handleRectTrans.sizeDelta = rect.size;
 			handleImage.color = switchOffHandleColor;
 			bgImage.color = switchOffBgColor;

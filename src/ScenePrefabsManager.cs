@@ -109,7 +109,7 @@ public class ScenePrefabsManager : MonoBehaviour {
 		if (LevelManager.currentLevelID == 0)
 			return 0;
 
-		return Mathf.Clamp01(0.01f * Random.Range((float)LevelManager.currentLevelID, LevelManager.currentLevelID * 20f));
+		return Mathf.Clamp01(0.01f * Random.Range(LevelManager.currentLevelID, LevelManager.currentLevelID * 20f));
 	}
 
 	public Vector3 GetSceneCenterPos()

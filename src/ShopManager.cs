@@ -81,9 +81,9 @@ public class ShopManager : MonoBehaviour
         initialized = true;
         buyRandomButtonScaleAnim = buyRandomButton.GetComponent<ScaleAnim>();
         pageFactors = new float[sliderTransPoss.Length];
-        float f = 1f / (float)(sliderTransPoss.Length - 1);
+        float f = 1f / (sliderTransPoss.Length - 1);
         for(int i = 0; i < pageFactors.Length; i++) {
-            pageFactors[i] = (float)i * f;
+            pageFactors[i] = i * f;
         }
         for(int i = 0; i < sliderTrans.childCount; i++) {
             shopItemsCount += sliderTrans.GetChild(i).childCount;
@@ -220,7 +220,7 @@ public class ShopManager : MonoBehaviour
 
     public void ButtonBuyRandom()
     {
-        if((int)CurrencyManager.Instance.coinsValue < pageUnlockRandomPrice[(int)currentShopPage]) {
+        if(CurrencyManager.Instance.coinsValue < pageUnlockRandomPrice[(int)currentShopPage]) {
             return;
         }
         if (blockShopButtons) {
@@ -263,7 +263,7 @@ public class ShopManager : MonoBehaviour
 
                 FallingBallSfxManager.Instance.PlaySound(FallingBallSfxManager.ClipType.lotteryBlink, 1f, pitch);
                 pitch += 0.05f;
-                yield return new WaitForSecondsRealtime(lotteryTimes.Evaluate((float)i / (float)(lotteryBlinks - 1)));
+                yield return new WaitForSecondsRealtime(lotteryTimes.Evaluate((float)i / (lotteryBlinks - 1)));
             }
             sliderImageeSelections[carIDToUnlock].color = disabledFieldColor;
         } else {
@@ -345,7 +345,7 @@ public class ShopManager : MonoBehaviour
                 minId = i;
             }
         }
-        return (float)(minId) / (float)(sliderTransPoss.Length - 1);
+        return (float)minId / (sliderTransPoss.Length - 1);
     }
 
     int GetPageIndex(float lerpFactor)
@@ -445,7 +445,7 @@ public class ShopManager : MonoBehaviour
         pageUnlockRandomButtonTxt.text = currentUnlockRandomPrice.ToString();
         pageUnlockRandomShadowButtonTxt.text = pageUnlockRandomButtonTxt.text;
 
-        bool coinsForRandomItem = currentUnlockRandomPrice <= (int)CurrencyManager.Instance.coinsValue ? true : false;
+        bool coinsForRandomItem = currentUnlockRandomPrice <= CurrencyManager.Instance.coinsValue ? true : false;
 
         buyRandomButton.interactable = coinsForRandomItem;
         pageUnlockRandomButtonTxt.enabled = coinsForRandomItem;
