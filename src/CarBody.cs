@@ -48,9 +48,6 @@ public class CarBody : MonoBehaviour
 		if(!initialized)
 			Init();
 
-		bool b = trans == null;
-		bool b1 = myStartParent == null;
-
 		if (setEnabled)
 		{
 			trans.parent = myStartParent;

@@ -425,12 +425,10 @@ public class CarsCannon : MonoBehaviour
 	{
 		float dist = float.MaxValue;
 		int buforID = -1;
-		int counter = 0;
 		for(int i = 0; i < buforLength; i++)
 		{
 			if(carsBufor[i].waitForExit)
 			{
-				counter++;
 				float currDist = Vector3.Distance(carsBufor[i].transform.position, pos);
 				if(currDist < dist)
 				{

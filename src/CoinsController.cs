@@ -78,7 +78,6 @@ public class CoinsController : MonoBehaviour
         int[] parkingPlaceCoinPosBuforChunkIDs = new int[parkingPlacesCount];
 
         //create coins for win places (present posittion of coins already generated for current winCoinPlaces placements)
-        int bor = 0;
         int parkingPlaceCoinPosBuforIndex = 0;
         float rotD = 0;
         for (int i = 0; i < levelPrefabsManager.levelPlatforms.Length; i++)
@@ -89,7 +88,6 @@ public class CoinsController : MonoBehaviour
                 GetCoin().Init(levelPrefabsManager.levelPlatforms[i].winCoinPlaces[j].position, rotD, false, i);
 
                 rotD += coinRotDelta;
-                bor++;
             }
 
             //collect parking points near platform
@@ -152,7 +150,6 @@ public class CoinsController : MonoBehaviour
 
             rotD += coinRotDelta;
             randomPlacesBufor[parkingPlaceBuforIndex] = true; //mark this parking point as used so that there is not possition generated for chosen point
-            bor++;
         }
 
         //platforms loaded -> update chunks enable/disable states

@@ -29,12 +29,11 @@ public class ScenePrefabsManager : MonoBehaviour {
 		Random.InitState(seed);
 
 		ScenePrefab previousLevelPrefab = null;
-		int levels = levelLength;
-		levelPrefabs = new ScenePrefab[levels];
-		levelPlatforms = new Platform[levels];
+		levelPrefabs = new ScenePrefab[levelLength];
+		levelPlatforms = new Platform[levelLength];
 
 		//generating new level prefabs:
-		for (int i = 0; i < levels; i++)
+		for (int i = 0; i < levelLength; i++)
 		{
 			ScenePrefab level = Instantiate(Resources.Load("Prefabs/ScenePrefab") as GameObject, parent).GetComponent<ScenePrefab>();
 			level.Init(previousLevelPrefab);
@@ -44,9 +43,7 @@ public class ScenePrefabsManager : MonoBehaviour {
 
 			int trainsCount = GetTrainsCount(i);
 			float fillAmount = GetParkingPlacesFillAmount();
-			float ptm = GetMinTrainsAmount();
-			float ptx = GetMaxTrainsAmount();
-			levelPlatforms[i].Initialize(i, GetRailsCount(i), trainsCount, ptm, ptx,
+			levelPlatforms[i].Initialize(i, GetRailsCount(i), trainsCount, GetMinTrainsAmount(), GetMaxTrainsAmount(),
 				GetMinTrainsSpeed(), GetMaxTrainsSpeed(), GetMovingPlatformState(), fillAmount);
 		}
 
