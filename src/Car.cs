@@ -100,7 +100,7 @@ public class Car : MonoBehaviour {
 	private float lerpToQueueSpeedFactorMultiplier;
 	private float lerpToQueueSpeedFactorMultiplierAcceleration;
 
-	private float[] speedMiltiplierByIndex = new float[5] {8f, 9f, 10f, 11f, 50f};
+	private float[] speedMultiplierByIndex = new float[5] {8f, 9f, 10f, 11f, 50f};
 
 	public int CoinMultiplier {
 		get {
@@ -288,17 +288,17 @@ public class Car : MonoBehaviour {
 			break;
 
 		case State.lerpToQueuePos:
-			float fSpeed = Vector3.Distance(trans.position, inQueuePos);
+			float distanceToQueuePos = Vector3.Distance(trans.position, inQueuePos);
 
-			if (fSpeed > 10)
+			if (distanceToQueuePos > 10)
 			{
 				trans.position = Vector3.MoveTowards(trans.position, inQueuePos, Time.unscaledDeltaTime * lerpSpeed * lerpToQueueSpeedFactorMultiplier);
 				lerpToQueueSpeedFactorMultiplier += Time.unscaledDeltaTime * lerpToQueueSpeedFactorMultiplierAcceleration;
 				trans.rotation = Quaternion.Lerp(trans.rotation, inQueueRot, Time.unscaledDeltaTime * lerpSpeed * 6);
 			}
-			else if (fSpeed > 0.1f)
+			else if (distanceToQueuePos > 0.1f)
 			{
-				if (fSpeed < 1.33f)
+				if (distanceToQueuePos < 1.33f)
 				{
 					EnableStopLights();
 				}
@@ -416,9 +416,9 @@ public class Car : MonoBehaviour {
 			force = true;
 		}
 
-		float _lerpToQueueSpeedFactorMultiplier = speedMiltiplierByIndex[speedMiltiplierByIndex.Length - 1];
-		if (indexInQueue < speedMiltiplierByIndex.Length )
-			_lerpToQueueSpeedFactorMultiplier = speedMiltiplierByIndex[indexInQueue];
+		float _lerpToQueueSpeedFactorMultiplier = speedMultiplierByIndex[speedMultiplierByIndex.Length - 1];
+		if (indexInQueue < speedMultiplierByIndex.Length )
+			_lerpToQueueSpeedFactorMultiplier = speedMultiplierByIndex[indexInQueue];
 		if (faster)
 			_lerpToQueueSpeedFactorMultiplier *= 2f;
 		lerpToQueueSpeedFactorMultiplier = _lerpToQueueSpeedFactorMultiplier;

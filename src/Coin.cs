@@ -90,10 +90,10 @@ public class Coin : MonoBehaviour
 	public void PickUp(int carMultiplier)
 	{
 		coll.enabled = false;
-		int a = 1;
+		int coins = 1;
 		if(x10)
-			a *= 10;
-		a *= carMultiplier;
+			coins *= 10;
+		coins *= carMultiplier;
 		if(Time.time - lastPickupTime < 0.2f)
 		{
 			coinSoundPitch += 0.0025f;
@@ -104,8 +104,8 @@ public class Coin : MonoBehaviour
 		}
 		lastPickupTime = Time.time;
 		FallingBallSfxManager.Instance.PlaySound(FallingBallSfxManager.ClipType.coin, 0.66f, coinSoundPitch);
-		CurrencyManager.Instance.AddCoin(a, true);
-		txtMesh.text = "+" + a;
+		CurrencyManager.Instance.AddCoin(coins, true);
+		txtMesh.text = "+" + coins;
 		txtMesh.color = txtMeshStartColor;
 		StartCoroutine("PickUpCor");
 		used = false;

@@ -67,7 +67,7 @@ public class CurrencyManager : MonoBehaviour
 		currentMisses += value;
 	}
 
-	public bool SpendCoint(int value)
+	public bool SpendCoins(int value)
 	{
 		if(value > coinsValue)
 		{

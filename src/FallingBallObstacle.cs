@@ -49,16 +49,16 @@ public class FallingBallObstacle : MonoBehaviour {
 			}
 		}
 
-		GameManager.Instance.OnGameContinue += HandleGameContiune;
+		GameManager.Instance.OnGameContinue += HandleGameContinue;
 	}
 
 	void OnDestroy() {
 		if(GameManager.Instance) {
-			GameManager.Instance.OnGameContinue -= HandleGameContiune;
+			GameManager.Instance.OnGameContinue -= HandleGameContinue;
 		}
 	}
 
-	void HandleGameContiune ()
+	void HandleGameContinue ()
 	{
 		if(GetComponentInChildren<MeshRenderer>().isVisible)
 			Destroy(gameObject);

@@ -24,7 +24,7 @@ public class ShopManager : MonoBehaviour
     public int[] pageMaxID;
     private Image[] sliderImages;
     public int[] sliderImagesInHierarchyToID;
-    private Image[] sliderImageeSelections;
+    private Image[] sliderImageSelections;
     public Sprite[] shopItemSprites;
     public Text[] shopButtonTexts;
     public Color enabledFieldColor;
@@ -89,12 +89,12 @@ public class ShopManager : MonoBehaviour
             shopItemsCount += sliderTrans.GetChild(i).childCount;
         }
         sliderImages = new Image[shopItemsCount];
-        sliderImageeSelections = new Image[shopItemsCount];
+        sliderImageSelections = new Image[shopItemsCount];
         shopSwitches = new GuiSwitch[shopItemsCount];
         for(int i = 0; i < sliderItemsInOrderID.Length; i++) {
             shopSwitches[i] = sliderItemsInOrderID[i].GetComponentInChildren<GuiSwitch>();
             sliderImages[i] = sliderItemsInOrderID[i].Find("Item").GetComponent<Image>();
-            sliderImageeSelections[i] = sliderItemsInOrderID[i].Find("Bg").GetComponent<Image>();
+            sliderImageSelections[i] = sliderItemsInOrderID[i].Find("Bg").GetComponent<Image>();
             sliderImages[i].sprite = shopItemSprites[i];
         }
         for(int i = 0; i < shopSwitches.Length; i++) {
@@ -142,13 +142,13 @@ public class ShopManager : MonoBehaviour
     public void MarkImageOnSliderAsUnlocked(int itemID)
     {
         sliderImages[itemID].color = Color.white;
-        sliderImageeSelections[itemID].color = enabledFieldColor;
+        sliderImageSelections[itemID].color = enabledFieldColor;
     }
 
     private void MarkImageOnSliderAsLocked(int itemID)
     {
         sliderImages[itemID].color = Color.black;
-        sliderImageeSelections[itemID].color = disabledFieldColor;
+        sliderImageSelections[itemID].color = disabledFieldColor;
     }
 
     public void SetBall(int carID)
@@ -228,7 +228,7 @@ public class ShopManager : MonoBehaviour
         }
         blockShopButtons = true;
 
-        CurrencyManager.Instance.SpendCoint(pageUnlockRandomPrice[(int)currentShopPage]);
+        CurrencyManager.Instance.SpendCoins(pageUnlockRandomPrice[(int)currentShopPage]);
         BoardManager.Instance.HideControlls();
         StartCoroutine(LotteryRandomCor());
     }
@@ -254,10 +254,10 @@ public class ShopManager : MonoBehaviour
             int prevIndex = -1;
             for(int i = 0; i < lotteryBlinks; i++) {
                 if(prevIndex > -1) {
-                    sliderImageeSelections[prevIndex].color = disabledFieldColor;
+                    sliderImageSelections[prevIndex].color = disabledFieldColor;
                     sliderImages[prevIndex].color = Color.black;
                 }
-                sliderImageeSelections[values[i]].color = lotteryBlinkFieldColor;
+                sliderImageSelections[values[i]].color = lotteryBlinkFieldColor;
                 sliderImages[values[i]].color = lotteryBlinkItemColor;
                 prevIndex = values[i];
 
@@ -265,14 +265,14 @@ public class ShopManager : MonoBehaviour
                 pitch += 0.05f;
                 yield return new WaitForSecondsRealtime(lotteryTimes.Evaluate((float)i / (lotteryBlinks - 1)));
             }
-            sliderImageeSelections[carIDToUnlock].color = disabledFieldColor;
+            sliderImageSelections[carIDToUnlock].color = disabledFieldColor;
         } else {
             carIDToUnlock = GetLockedRandomCarIDOnCurrentPage();
         }
         for(int i = 0; i < 3; i++) {
-            sliderImageeSelections[carIDToUnlock].color = lotteryBlinkFieldColor;
+            sliderImageSelections[carIDToUnlock].color = lotteryBlinkFieldColor;
             yield return new WaitForSecondsRealtime(0.033f);
-            sliderImageeSelections[carIDToUnlock].color = disabledFieldColor;
+            sliderImageSelections[carIDToUnlock].color = disabledFieldColor;
             FallingBallSfxManager.Instance.PlaySound(FallingBallSfxManager.ClipType.lotteryBlink, 1f, 6f);
             yield return new WaitForSecondsRealtime(0.033f);
         }
@@ -297,7 +297,7 @@ public class ShopManager : MonoBehaviour
             snapToPage = false;
         } else if(Input.GetMouseButtonUp(0)) {
             UpdatePageMarker();
-            currentLerpFactorSnapPos = GetClosesPageLerpFactorPos(sliderTrans.localPosition);
+            currentLerpFactorSnapPos = GetClosestPageLerpFactorPos(sliderTrans.localPosition);
             snapToPage = true;
         } else if(Input.GetMouseButton(0)) {
             currentLerpFactor += (Input.mousePosition.x - mousePosLastX) * sliderMoveFactor;
@@ -315,7 +315,7 @@ public class ShopManager : MonoBehaviour
         }
     }
 
-    Vector3 GetClosesPagePos(Vector3 pos)
+    Vector3 GetClosestPagePos(Vector3 pos)
     {
         float minDist = float.MaxValue;
         int minId = -1;
@@ -332,7 +332,7 @@ public class ShopManager : MonoBehaviour
         return sliderTransPoss[minId];
     }
 
-    float GetClosesPageLerpFactorPos(Vector3 pos)
+    float GetClosestPageLerpFactorPos(Vector3 pos)
     {
         float minDist = float.MaxValue;
         int minId = -1;

@@ -43,7 +43,7 @@ namespace ParkIt
             float[] trainsPower = new float[railsCount];
             for (int i = 0, length = trainsPower.Length; i < length; i++)
             {
-                trainsPower[i] = GetRandomOneMunusOne();
+                trainsPower[i] = GetRandomOneMinusOne();
             }
 
             bool[] trainCountOnRails = new bool[railsCount * 2];
@@ -108,15 +108,15 @@ namespace ParkIt
                 }
             }
 
-            bool havyTrains = false;
+            bool heavyTrains = false;
             for (int i = 0; i < trains1.Length; i++)
             {
                 if (trains1[i].GetTrainsLength() > 12)
                 {
-                    havyTrains = true;
+                    heavyTrains = true;
                 }
             }
-            if (havyTrains || trainsCount > 3)
+            if (heavyTrains || trainsCount > 3)
             {
                 parkingPlacesFillAmount *= UnityEngine.Random.Range(0.33f, 0.66f);
             }
@@ -126,7 +126,7 @@ namespace ParkIt
             carOrganizer.myChunk = myChunkID;
         }
 
-        private float GetRandomOneMunusOne()
+        private float GetRandomOneMinusOne()
         {
             return UnityEngine.Random.Range(0, 2) * 2 - 1;
         }

@@ -149,9 +149,9 @@ public class ParkItRules
 		CurrencyManager money = CurrencyManager.Instance;
 		int changes = 0;
 		money.OnCoinsChange += v => changes++;
-		Assert.False(money.SpendCoint(101));
+		Assert.False(money.SpendCoins(101));
 		Assert.Equal((100, 0), (money.coinsValue, changes));
-		Assert.True(money.SpendCoint(100));
+		Assert.True(money.SpendCoins(100));
 		Assert.Equal((0, 1), (money.coinsValue, changes));
 		Game.Run("click shop", "wait 1");
 		ShopManager.Instance.ButtonBuyRandom();
