@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Board = BoardManager.Board;
 
-/// <summary>One test per Park It job of GAPS.md, played from the example's start.</summary>
+/// <summary>One test per Park It job, played from the example's start.</summary>
 public class ParkItJobs
 {
 	[Fact]
