@@ -410,7 +410,7 @@ public class CarsCannon : MonoBehaviour
 		{
 			FillQueueIfNeed();
 		}
-		if(LevelManager.currentLevelChunkID < currentScenePrefabsManager.levelPlatforms.Length)
+		if(!LastChunk())
 		{
 			allowInput = true;
 			if(Input.GetMouseButton(0) && CurrentSzlaban != null)
